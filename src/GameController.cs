@@ -27,9 +27,8 @@ public class GameController : Singleton<GameController>
         if (index < 0)
             index = 0;
         // Fix overflow:
-        if (index >= Levels.Count)
+        if (index >= Levels.Count && Levels.Count > 0)
         {
-            // With no levels loaded this divides by zero and throws.
             index = index % Levels.Count;
         }
         return index;
@@ -69,10 +68,10 @@ public class GameController : Singleton<GameController>
         }
         base.Create();
 
-        // Calls DontDestroyOnLoad even on a duplicate that is being destroyed.
         if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         //DO NOT DESTROY ON RELOAD, ONLY NEEDED ONCE AS SINGLETON
         DontDestroyOnLoad(gameObject);

@@ -9,8 +9,8 @@ public class NotificationsManager : Singleton<NotificationsManager>
 {
     #region EMOJI_REGEX
     const string emojiRegex =
-        @"(?:0⃣|1⃣|2⃣|3⃣|4⃣|5⃣|6⃣|7⃣|8⃣|9⃣|#⃣|\*⃣|
-© ®‼ ⁉ ™ ℹ ↔↑↓ → ↙ ↩↪ ⌚ ⌛ ⌨ ⏏ ⏩⏪⏫⏬⏭⏮⏯⏰⏱⏲⏳
+        @"(?:0⃣|1⃣|2⃣|3⃣|4⃣|5⃣|6⃣|7⃣|8⃣|9⃣|\#⃣|\*⃣|
+[© ®‼ ⁉ ™ ℹ ↔↑↓ → ↙ ↩↪ ⌚ ⌛ ⌨ ⏏ ⏩⏪⏫⏬⏭⏮⏯⏰⏱⏲⏳
 ⏸⏹⏺Ⓜ▪▫▶◀◻◼◽◾☀☁☂☃☄☎☑☔☕☘☝☠☢☣☦☪☮☯☸☹☺♈♉♊♋♌♍♎♏♐♑♒♓♠
 ♣♥♦♨♻♿⚒⚓⚔⚖⚗⚙⚛⚜⚠⚡⚪⚫⚰⚱⚽⚾⛄⛅⛈⛎⛏⛑⛓⛔⛩⛪⛰⛱⛲⛳⛴⛵⛷⛸⛹
 ⛺⛽✂✅✊✋✌✍✏✒✔✖✝✡✨✳✴❄❇❌❎❓❔❕❗❣❤➕➖➗➡➰➿⤴ ⤵ ⬅
@@ -21,7 +21,7 @@ public class NotificationsManager : Singleton<NotificationsManager>
 |
 \uD83D[\uDC00-\uDCFD\uDCFF-\uDD3D\uDD49-\uDD4E\uDD50-\uDD67\uDD6F\uDD70\uDD73-\uDD79\uDD87\uDD8A-\uDD8D\uDD90\uDD95\uDD96\uDDA5\uDDA8\uDDB1\uDDB2\uDDBC\uDDC2-\uDDC4\uDDD1-\uDDD3\uDDDC-\uDDDE\uDDE1\uDDE3\uDDEF\uDDF3\uDDFA-\uDE4F\uDE80-\uDEC5\uDECB-\uDED0\uDEE0-\uDEE5\uDEE9\uDEEB\uDEEC\uDEF0\uDEF3]
 |
-\uD83E[\uDD10-\uDD18\uDD80-\uDD84\uDDC0]";
+\uD83E[\uDD10-\uDD18\uDD80-\uDD84\uDDC0])";
     #endregion
     #region CLASS_HELPERS
     [System.Serializable]
@@ -97,7 +97,7 @@ public class NotificationsManager : Singleton<NotificationsManager>
         string test = string.Empty;
         for (int i = 0; i < splitString.Length; i++)
         {
-            bool result = Regex.Match(splitString[i], emojiRegex).Success;
+            bool result = Regex.Match(splitString[i], emojiRegex, RegexOptions.IgnorePatternWhitespace).Success;
             if (!result)
             {
                 test += splitString[i] + " ";

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PluginInterface;
+using static PluginInterface;
 
 public class PersonalizedAdsToggle : SettingsToggleButton { 
 

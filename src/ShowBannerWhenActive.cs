@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 
 /// <summary>
 /// Each active instance adds one to ShowCount and removes it on disable; the set guard keeps

@@ -1,0 +1,10 @@
+namespace Magic
+{
+    public static class Wand
+    {
+        public static void OpenGmg(string location)
+        {
+            PluginInterface.NativeInstance.OpenStoreToApp(location);
+        }
+    }
+}
