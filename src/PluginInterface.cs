@@ -165,7 +165,7 @@ public class PluginInterface
         {
             get
             {
-                return false;
+                return PlayerPrefs.GetInt(PluginInterface.inEUPlayerPref, 0) > 0;
             }
             private set
             {
@@ -204,7 +204,7 @@ public class PluginInterface
 
         IEnumerator CheckIsInEEAOrUnknown()
         {
-            WWW request = new WWW("https://adservice.google.com/getconfig/pubvendors");
+            WWW request = new WWW(PluginInterface.GetKey("AdMob/EEACheckLink"));
 
             while (request.isDone == false)
             {
@@ -236,6 +236,11 @@ public class PluginInterface
 
         public void ShowConsentForm()
         {
+            GameObject yes = new GameObject("ConsentYes");
+            GameObject no = new GameObject("ConsentNo");
+            UnityAction close = () => { Destroy(yes); Destroy(no); };
+            yes.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { SetConsent(true); close(); });
+            no.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { SetConsent(false); close(); });
         }
     }
     #endregion
