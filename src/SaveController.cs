@@ -34,8 +34,10 @@ public class SaveController : Singleton<SaveController>
         settings = BinarySerializeSave.Load<Settings>(SavePath) ?? new Settings();
     }
 
-    void Save()
+    void Set(ref bool setting, bool value)
     {
+        if (setting == value) return;
+        setting = value;
         Directory.CreateDirectory(Application.persistentDataPath);
         BinarySerializeSave.Save(settings, SavePath);
     }
@@ -43,33 +45,18 @@ public class SaveController : Singleton<SaveController>
     public bool MusicMute
     {
         get { return settings.musicMute; }
-        set
-        {
-            if (settings.musicMute == value) return;
-            settings.musicMute = value;
-            Save();
-        }
+        set { Set(ref settings.musicMute, value); }
     }
 
     public bool SFXMute
     {
         get { return settings.sfxMute; }
-        set
-        {
-            if (settings.sfxMute == value) return;
-            settings.sfxMute = value;
-            Save();
-        }
+        set { Set(ref settings.sfxMute, value); }
     }
 
     public bool NotificationsMute
     {
         get { return settings.notificationsMute; }
-        set
-        {
-            if (settings.notificationsMute == value) return;
-            settings.notificationsMute = value;
-            Save();
-        }
+        set { Set(ref settings.notificationsMute, value); }
     }
 }

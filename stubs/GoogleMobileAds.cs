@@ -25,16 +25,11 @@ namespace GoogleMobileAds.Api
     {
         public static readonly AdSize SmartBanner = new AdSize(50);
 
-        readonly int height;
+        internal readonly int Height;
 
         AdSize(int height)
         {
-            this.height = height;
-        }
-
-        internal int Height
-        {
-            get { return height; }
+            Height = height;
         }
     }
 

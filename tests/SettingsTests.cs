@@ -48,13 +48,19 @@ public class SettingsTests : EngineTest
         Assert.False(SaveController.Instance.MusicMute);
     }
 
-    [Fact]
-    public void In_the_EEA_the_consent_form_stores_the_answer_and_ads_are_requested_with_npa()
+    PersonalizedAdsToggle StartConsent(bool inEEA)
     {
-        Write("eea.json", "{\"is_request_in_eea_or_unknown\": true}");
+        Write("eea.json", "{\"is_request_in_eea_or_unknown\": " + (inEEA ? "true" : "false") + "}");
         EngineHost.Place<GameController>("GameController");
         PersonalizedAdsToggle toggle = EngineHost.Place<PersonalizedAdsToggle>("PersonalisedAds");
         Frames(3);
+        return toggle;
+    }
+
+    [Fact]
+    public void In_the_EEA_the_consent_form_stores_the_answer_and_ads_are_requested_with_npa()
+    {
+        PersonalizedAdsToggle toggle = StartConsent(true);
         Assert.True(toggle.GetComponent<Button>().interactable);
 
         Assert.True(EngineHost.Tap(toggle.gameObject));
@@ -74,10 +80,7 @@ public class SettingsTests : EngineTest
     [Fact]
     public void Outside_the_EEA_the_toggle_cannot_be_tapped_and_requests_carry_no_npa()
     {
-        Write("eea.json", "{\"is_request_in_eea_or_unknown\": false}");
-        EngineHost.Place<GameController>("GameController");
-        PersonalizedAdsToggle toggle = EngineHost.Place<PersonalizedAdsToggle>("PersonalisedAds");
-        Frames(3);
+        PersonalizedAdsToggle toggle = StartConsent(false);
 
         Assert.False(EngineHost.Tap(toggle.gameObject));
         Assert.Null(EngineHost.Find("ConsentYes"));
