@@ -21,9 +21,15 @@ public class BinarySerializeSave
         var fileStream = new FileStream(saveLocation, FileMode.Create, FileAccess.Write, FileShare.None);
         var writer = new StreamWriter(fileStream);
 
-        writer.Write(JsonConvert.SerializeObject(saveClass, serializerSettings));
-        // Closing the writer also closes the underlying file stream and flushes the text.
-        writer.Close();
+        try
+        {
+            writer.Write(JsonConvert.SerializeObject(saveClass, serializerSettings));
+        }
+        finally
+        {
+            // Closing the writer also closes the underlying file stream and flushes the text.
+            writer.Close();
+        }
     }
 
     public static T Load<T>(string saveLocation) where T: class
@@ -33,8 +39,15 @@ public class BinarySerializeSave
             var fileStream = new FileStream(saveLocation, FileMode.Open);
             var reader = new StreamReader(fileStream);
 
-            T save = JsonConvert.DeserializeObject<T>(reader.ReadToEnd(), serializerSettings);
-            reader.Close();
+            T save;
+            try
+            {
+                save = JsonConvert.DeserializeObject<T>(reader.ReadToEnd(), serializerSettings);
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             // A file holding the JSON literal null deserializes to null and is reported as a
             // failure.

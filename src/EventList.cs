@@ -6,7 +6,8 @@ using UnityEngine.Events;
 public class EventList<T> : List<T>
 {
     /// <summary>
-    /// Not serialized, so it can be null after deserialization; AddListener recreates it.
+    /// Not serialized, so it can be null after deserialization; AddListener recreates it, and Add and
+    /// RemoveAddListeners skip it until then.
     /// </summary>
     [NonSerialized]
     private UnityEvent AddEvent = new UnityEvent();
@@ -19,7 +20,8 @@ public class EventList<T> : List<T>
 
     public void RemoveAddListeners()
     {
-        AddEvent.RemoveAllListeners();
+        if (AddEvent != null)
+            AddEvent.RemoveAllListeners();
     }
 
     /// <summary>
@@ -28,6 +30,7 @@ public class EventList<T> : List<T>
     public new void Add(T item)
     {
         base.Add(item);
-        AddEvent.Invoke();
+        if (AddEvent != null)
+            AddEvent.Invoke();
     }
 }

@@ -64,6 +64,7 @@ public class NotificationsManager : Singleton<NotificationsManager>
         if (Instance != this)   //making sure the manager dies if theres already one there
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
 

@@ -1214,7 +1214,7 @@ public class PluginInterface
         {
             AVHouseAd ad = new AVHouseAd();
             string value = reader.GetAttribute("updatetime");
-            if (value != string.Empty)
+            if (!string.IsNullOrEmpty(value))
             {
                 ad.updateTime = int.Parse(value);
             }
@@ -1227,12 +1227,12 @@ public class PluginInterface
                 ad.HD = true;
             }
             value = reader.GetAttribute("x");
-            if (value != string.Empty)
+            if (!string.IsNullOrEmpty(value))
             {
                 ad.x = float.Parse(value);
             }
             value = reader.GetAttribute("y");
-            if (value != string.Empty)
+            if (!string.IsNullOrEmpty(value))
             {
                 ad.y = float.Parse(value);
             }

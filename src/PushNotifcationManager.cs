@@ -104,6 +104,7 @@ public class PushNotifcationManager : MonoBehaviour {
         {
             DateTime time = DateTime.Now.Date;
             time=time.AddHours(12);
+            if (time <= DateTime.Now) time = time.AddDays(1); // today's noon has passed: count from tomorrow's
             DateTime today = DateTime.Today;
             int saturday =(6 - (int)time.DayOfWeek + 7) % 7;
             DateTime days = time.AddDays(saturday);

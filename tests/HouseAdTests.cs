@@ -7,7 +7,8 @@ using Xunit;
 
 public class HouseAdTests : EngineTest
 {
-    // Banner A and B for other apps, a promo for this app whose image is missing, an inactive ad.
+    // Banner A and B for other apps, a promo for this app whose image is missing, an inactive ad;
+    // the XML leaves out x and y, and adds an ad that has only its slot.
     static readonly string[][] ads =
     {
         new[] { "BannerA", "3", "1", "com.example.other1", "a.png" },
@@ -25,10 +26,10 @@ public class HouseAdTests : EngineTest
         {
             json += (json == "" ? "" : ",") + string.Format("{{'slotid': '{0}', 'updatetime': {1}, 'active': {2}, 'adurl': '{3}', 'imgurl': '{4}', 'hd': 'false', 'x': 0, 'y': 0}}",
                 ad[0], ad[1], ad[2] == "1" ? "true" : "false", ad[3], Url(ad[4]));
-            xml += string.Format("<ad slotid='{0}' updatetime='{1}' active='{2}' adurl='{3}' imgurl='{4}' hd='false' x='0' y='0'/>", ad[0], ad[1], ad[2], ad[3], Url(ad[4]));
+            xml += string.Format("<ad slotid='{0}' updatetime='{1}' active='{2}' adurl='{3}' imgurl='{4}' hd='false'/>", ad[0], ad[1], ad[2], ad[3], Url(ad[4]));
         }
         Write("ads.json/true", "{'slots': [" + json + "], 'containers': []}");
-        Write("ads.xml/true", "<ads><container slotid='showingHouseAds'/>" + xml + "</ads>");
+        Write("ads.xml/true", "<ads><container slotid='showingHouseAds'/><ad slotid='Unset'/>" + xml + "</ads>");
         File.WriteAllBytes(Path.Combine(folder, "a.png"), png);
         File.WriteAllBytes(Path.Combine(folder, "b.png"), png);
         UseKeys(file);

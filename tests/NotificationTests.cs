@@ -63,8 +63,7 @@ public class NotificationTests : EngineTest
         Assert.True(EngineHost.Place<PushNotifcationManager>("Push 2") == null);
         EngineHost.Pause(true);
 
-        // A reminder due today is left out once its noon has passed.
-        Assert.InRange(NotificationManager.scheduled.Count, 2, 3);
+        Assert.Equal(3, NotificationManager.scheduled.Count);
         foreach (NotificationManager.Notification n in NotificationManager.scheduled)
         {
             Assert.Equal(12, When(n).Hour);
