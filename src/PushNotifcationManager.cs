@@ -105,12 +105,11 @@ public class PushNotifcationManager : MonoBehaviour {
             DateTime time = DateTime.Now.Date;
             time=time.AddHours(12);
             if (time <= DateTime.Now) time = time.AddDays(1); // today's noon has passed: count from tomorrow's
-            DateTime today = DateTime.Today;
-            int saturday =(6 - (int)time.DayOfWeek + 7) % 7;
-            DateTime days = time.AddDays(saturday);
+            int saturday =((int)DayOfWeek.Saturday - (int)time.DayOfWeek + 7) % 7;
+            DateTime saturdayDate = time.AddDays(saturday);
 
-            int monday = (1 - (int)time.DayOfWeek + 7) % 7;
-            int thursday = (4 - (int)time.DayOfWeek + 7) % 7;
+            int monday = ((int)DayOfWeek.Monday - (int)time.DayOfWeek + 7) % 7;
+            int thursday = ((int)DayOfWeek.Thursday - (int)time.DayOfWeek + 7) % 7;
 
             Debug.Log("DAYS UNTIL SATURDAY = "+saturday);
             Debug.Log("DAYS UNTIL MONDAY = "+monday);
@@ -126,7 +125,7 @@ public class PushNotifcationManager : MonoBehaviour {
 
             PluginInterface.NativeInstance.SetNotification(thursdayDate, "Top Time Trials Racing", text2,
                         PluginInterface.NotificationType.BigTextStyle);
-            PluginInterface.NativeInstance.SetNotification(days, "Top Time Trials Racing", text3,
+            PluginInterface.NativeInstance.SetNotification(saturdayDate, "Top Time Trials Racing", text3,
                         PluginInterface.NotificationType.BigTextStyle);
 
         }
