@@ -95,20 +95,20 @@ public class NotificationsManager : Singleton<NotificationsManager>
 
     string StripEmoji(string[] splitString)              //now stripping emoji unless emojis are allowed
     {
-        string test = string.Empty;
+        string stripped = string.Empty;
         for (int i = 0; i < splitString.Length; i++)
         {
             bool result = Regex.Match(splitString[i], emojiRegex, RegexOptions.IgnorePatternWhitespace).Success;
             if (!result)
             {
-                test += splitString[i] + " ";
+                stripped += splitString[i] + " ";
             }
         }
-        if (test.Length > 0)
+        if (stripped.Length > 0)
         {
-            test = test.Substring(0, test.Length - 1);  //removes trailing white space
+            stripped = stripped.Substring(0, stripped.Length - 1);  //removes trailing white space
         }
-        return test;
+        return stripped;
     }
     #endregion
 
@@ -118,8 +118,7 @@ public class NotificationsManager : Singleton<NotificationsManager>
     {
         TextAsset file = Resources.Load(notificationDataString) as TextAsset;
         Debug.Log("notification data: " + file.text);
-        string wrappedString = file.text;
-        NotificationJson[] notifications = JsonHelper.FromJson<NotificationJson>(wrappedString);
+        NotificationJson[] notifications = JsonHelper.FromJson<NotificationJson>(file.text);
         Debug.Log("notification data length: " + notifications.Length); 
         foreach (var data in notifications)
         {
