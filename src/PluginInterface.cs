@@ -91,8 +91,7 @@ public class PluginInterface
     static void LoadKeys()
     {
         TextAsset json = (TextAsset)Resources.Load("Keys", typeof(TextAsset));
-        string stringJson = json.text;
-        mKeys = JToken.Parse(stringJson);
+        mKeys = JToken.Parse(json.text);
     }
     #endregion
     #region Base
@@ -838,7 +837,6 @@ public class PluginInterface
             }
 
             imageDownload.Dispose();
-            imageDownload = null;
 
             System.GC.Collect();
         }
@@ -899,8 +897,7 @@ public class PluginInterface
                 {
                     AVHouseAd currentAdvert = m_AdvertList[i];
                     string name = currentAdvert.slotId + currentAdvert.updateTime + ".png";
-                    string path = string.Empty;
-                    path = Path.Combine(cachePath, name);
+                    string path = Path.Combine(cachePath, name);
                     currentAdvert.image = GetLocalImage(path);
                     AdvertImageDownloaded(currentAdvert.slotId);
                 }
@@ -945,7 +942,6 @@ public class PluginInterface
 
         private void ParseJsonFile()
         {
-            StringReader jsonStringReader = new StringReader(m_JsonSrc);
             HouseAdJson jsonHolder = JsonUtility.FromJson<HouseAdJson>(m_JsonSrc);
 
             if (m_AdvertList == null)
@@ -1093,8 +1089,7 @@ public class PluginInterface
                 {
                     AVHouseAd currentAdvert = m_AdvertList[i];
                     string name = currentAdvert.slotId + currentAdvert.updateTime + ".png";
-                    string path = string.Empty;
-                    path = Path.Combine(cachePath, name);
+                    string path = Path.Combine(cachePath, name);
                     currentAdvert.image = GetLocalImage(path);
                     AdvertImageDownloaded(currentAdvert.slotId);
                 }
