@@ -985,16 +985,16 @@ public class PluginInterface
         {
             if (jsonUrl != string.Empty && jsonUrl != "/true")
             {
-                WWW JsonDownload = new WWW(jsonUrl);
-                yield return JsonDownload;
+                WWW jsonDownload = new WWW(jsonUrl);
+                yield return jsonDownload;
 
-                if (!string.IsNullOrEmpty(JsonDownload.error))
+                if (!string.IsNullOrEmpty(jsonDownload.error))
                 {
-                    Debug.LogError("Json Download Error(" + jsonUrl + "): " + JsonDownload.error);
+                    Debug.LogError("Json Download Error(" + jsonUrl + "): " + jsonDownload.error);
                 }
                 else
                 {
-                    m_JsonSrc = Encoding.UTF8.GetString(JsonDownload.bytes, 0, JsonDownload.bytes.Length);
+                    m_JsonSrc = Encoding.UTF8.GetString(jsonDownload.bytes, 0, jsonDownload.bytes.Length);
 
                     PlayerPrefs.SetString("TimeOfLastAdvertUpdate", DateTime.Now.ToString());
                     PlayerPrefs.Save();
@@ -1351,7 +1351,7 @@ public class PluginInterface
             }
         }
 
-        #region Uniti Methods
+        #region Unity Methods
 
         void OnApplicationPause(bool p)
         {
@@ -1579,9 +1579,9 @@ public class PluginInterface
             AndroidJavaClass unityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject unityActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity");
 
-            AndroidJavaClass Notification = new AndroidJavaClass("com.torriro.unityplugins.notifications.NotificationManager");
+            AndroidJavaClass notificationManagerClass = new AndroidJavaClass("com.torriro.unityplugins.notifications.NotificationManager");
 
-            nativeManager = Notification.CallStatic<AndroidJavaObject>("getInstance", unityActivity);
+            nativeManager = notificationManagerClass.CallStatic<AndroidJavaObject>("getInstance", unityActivity);
         }
 
         public override void CancelNotifications()
